@@ -27,6 +27,31 @@ static class Game
 
   public static string[] Show() => Host.Show().Split('\n');
 
+  // steps of the black, one a key tapped after the 160 ms that a step takes
+  public static void Step(string key, int steps)
+  {
+    for (int i = 0; i < steps; i++) { Run("wait 0.16", "press " + key, "release " + key); }
+  }
+
+  public static (int row, int col) Black()
+  {
+    string[] screen = Show();
+    for (int i = 0; i < 37; i++)
+    {
+      if (screen[i].Contains('@')) { return (i, screen[i].IndexOf('@')); }
+    }
+    return (-1, -1);
+  }
+
+  // the reds and purples out of the black's way, far off the field
+  public static void Clear()
+  {
+    foreach (string name in new[] { "red0", "red1", "red2", "red3", "red4", "purple0", "purple1", "purple2" })
+    {
+      GameObject.Find(name).transform.position = new Vector3(50, 50, -1);
+    }
+  }
+
   // what the commands print (OpenURL, Quit)
   public static string Printed(params string[] commands)
   {
