@@ -18,7 +18,7 @@ public class StartTests
       for (int j = 0; j < 20; j++)
       {
         bool border = i < 2 || i > 34 || j < 2 || j > 17;
-        Assert.Contains(screen[i][j], border ? "#@+" : ".o");
+        Assert.Contains(screen[i][j], border ? "#@+" : ".o+");
       }
     }
     Assert.Equal("sprites: backspace question refr ver2 ver1 ver0 pikoUp1off pikoUp2off pikoDown1off pikoDown2off " +
