@@ -14,9 +14,8 @@ public class ButtonsTests
   {
     Game.New();
     Game.Clear();
-    (int row, int col) = Game.Black();
-    string into = row == 0 ? "DownArrow" : "UpArrow", outward = row == 0 ? "UpArrow" : "DownArrow";
-    Game.Step(col == 0 ? "RightArrow" : "LeftArrow", 3);
+    (_, _, _, _, string into, string outward, string along, _) = Game.Corner();
+    Game.Step(along, 3);
     Game.Step(into, 3);
     Game.Step(outward, 1);
     Assert.Contains('X', string.Concat(Game.Show()));

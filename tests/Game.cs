@@ -43,6 +43,15 @@ static class Game
     return (-1, -1);
   }
 
+  // the black's start corner, its directions away from it (dr, dc), and the arrows into the field,
+  // out of it, along the border and back
+  public static (int row, int col, int dr, int dc, string into, string outward, string along, string back) Corner()
+  {
+    (int row, int col) = Black();
+    return (row, col, row == 0 ? 1 : -1, col == 0 ? 1 : -1, row == 0 ? "DownArrow" : "UpArrow", row == 0 ? "UpArrow" : "DownArrow",
+            col == 0 ? "RightArrow" : "LeftArrow", col == 0 ? "LeftArrow" : "RightArrow");
+  }
+
   // the reds and purples out of the black's way, far off the field
   public static void Clear()
   {

@@ -43,10 +43,7 @@ public class RedsAndPurplesTests
   {
     Game.New();
     Game.Clear();
-    (int row, int col) = Game.Black();
-    int dr = row == 0 ? 1 : -1, dc = col == 0 ? 1 : -1;
-    string into = row == 0 ? "DownArrow" : "UpArrow", outward = row == 0 ? "UpArrow" : "DownArrow";
-    string along = col == 0 ? "RightArrow" : "LeftArrow";
+    (int row, int col, int dr, int dc, string into, string outward, string along, _) = Game.Corner();
 
     Game.Step(along, 3);
     Game.Step(into, 3);
@@ -69,10 +66,7 @@ public class RedsAndPurplesTests
   {
     Game.New();
     Game.Clear();
-    (int row, int col) = Game.Black();
-    int dr = row == 0 ? 1 : -1, dc = col == 0 ? 1 : -1;
-    string into = row == 0 ? "DownArrow" : "UpArrow", outward = row == 0 ? "UpArrow" : "DownArrow";
-    string along = col == 0 ? "RightArrow" : "LeftArrow", back = col == 0 ? "LeftArrow" : "RightArrow";
+    (int row, int col, int dr, int dc, string into, string outward, string along, string back) = Game.Corner();
 
     Game.Step(along, 3); Game.Step(into, 3); Game.Step(back, 2);
     Game.Step(into, 2); Game.Step(along, 2); Game.Step(outward, 2);

@@ -12,10 +12,7 @@ public class SteerTests
   {
     Game.New();
     Game.Clear();
-    (int row, int col) = Game.Black();
-    int dr = row == 0 ? 1 : -1, dc = col == 0 ? 1 : -1;
-    string into = row == 0 ? "DownArrow" : "UpArrow", outward = row == 0 ? "UpArrow" : "DownArrow";
-    string along = col == 0 ? "RightArrow" : "LeftArrow", back = col == 0 ? "LeftArrow" : "RightArrow";
+    (int row, int col, int dr, int dc, string into, string outward, string along, string back) = Game.Corner();
 
     Game.Step(outward, 1);
     Assert.Equal((row, col), Game.Black());
