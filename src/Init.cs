@@ -31,45 +31,37 @@ public class Init : MonoBehaviour
       GO.CreateSprite("panel", Res.panel, new Vector3((float)0, (float)-0.3, zPanel), new Vector3((float)2.73, (float)3.03, (float)1), false);
       CreateLstPosPanel();
 
-      ACL Cred0 = new ACL();
+      Cred0 = new ACL();
       Cred0.t = "0";
       Cred0.k = GO.CreateSprite("red0", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
-      Init.Cred0 = Cred0;
-      Cred0 = new ACL();
-      Cred0.t = "0";
-      Cred0.k = GO.CreateSprite("red1", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
-      Init.Cred1 = Cred0;
-      Cred0 = new ACL();
-      Cred0.t = "0";
-      Cred0.k = GO.CreateSprite("red2", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
-      Init.Cred2 = Cred0;
-      Cred0 = new ACL();
-      Cred0.t = "0";
-      Cred0.k = GO.CreateSprite("red3", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
-      Init.Cred3 = Cred0;
-      Cred0 = new ACL();
-      Cred0.t = "0";
-      Cred0.k = GO.CreateSprite("red4", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
-      Init.Cred4 = Cred0;
+      Cred1 = new ACL();
+      Cred1.t = "0";
+      Cred1.k = GO.CreateSprite("red1", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
+      Cred2 = new ACL();
+      Cred2.t = "0";
+      Cred2.k = GO.CreateSprite("red2", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
+      Cred3 = new ACL();
+      Cred3.t = "0";
+      Cred3.k = GO.CreateSprite("red3", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
+      Cred4 = new ACL();
+      Cred4.t = "0";
+      Cred4.k = GO.CreateSprite("red4", Res.red, new Vector3((float)100, (float)10, zRed), new Vector3((float)2, (float)2, (float)0), false);
 
       blackGO = GO.CreateSprite("black", Res.black, GetBlackStartpos(), s, false);
       black_redGO = GO.CreateSprite("black_red", Res.black_red, new Vector3((float)100, (float)10, zBlack - (float)0.1), s, false);
 
-      ACL Cpurple0 = new ACL();
+      Cpurple0 = new ACL();
       Cpurple0.text = "purple0";
       Cpurple0.t = "0";
       Cpurple0.k = GO.CreateSprite("purple0", Res.purple, new Vector3((float)100, (float)10, zPurple), new Vector3((float)1.8, (float)1.8, (float)0), false);
-      Init.Cpurple0 = Cpurple0;
-      Cpurple0 = new ACL();
-      Cpurple0.text = "purple1";
-      Cpurple0.t = "0";
-      Cpurple0.k = GO.CreateSprite("purple1", Res.purple, new Vector3((float)100, (float)10, zPurple), new Vector3((float)1.8, (float)1.8, (float)0), false);
-      Init.Cpurple1 = Cpurple0;
-      Cpurple0 = new ACL();
-      Cpurple0.text = "purple2";
-      Cpurple0.t = "0";
-      Cpurple0.k = GO.CreateSprite("purple2", Res.purple, new Vector3((float)100, (float)10, zPurple), new Vector3((float)1.8, (float)1.8, (float)0), false);
-      Init.Cpurple2 = Cpurple0;
+      Cpurple1 = new ACL();
+      Cpurple1.text = "purple1";
+      Cpurple1.t = "0";
+      Cpurple1.k = GO.CreateSprite("purple1", Res.purple, new Vector3((float)100, (float)10, zPurple), new Vector3((float)1.8, (float)1.8, (float)0), false);
+      Cpurple2 = new ACL();
+      Cpurple2.text = "purple2";
+      Cpurple2.t = "0";
+      Cpurple2.k = GO.CreateSprite("purple2", Res.purple, new Vector3((float)100, (float)10, zPurple), new Vector3((float)1.8, (float)1.8, (float)0), false);
 
       CreateLstBlock();
 
