@@ -554,8 +554,8 @@ public class Init : MonoBehaviour
     {
       Cred0.t = "1";
 
-      Cred0.n = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cred0.l = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred0.n = UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred0.l = UnityEngine.Random.Range((float)1.02, (float)1.48);
       (Cred0.k as GameObject).transform.position = red_startpos;
     }
     MoveRed(Cred0);
@@ -565,8 +565,8 @@ public class Init : MonoBehaviour
     {
       Cred1.t = "1";
 
-      Cred1.n = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cred1.l = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred1.n = -UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred1.l = -UnityEngine.Random.Range((float)1.02, (float)1.48);
       (Cred1.k as GameObject).transform.position = red_startpos;
     }
     MoveRed(Cred1);
@@ -576,8 +576,8 @@ public class Init : MonoBehaviour
     {
       Cred2.t = "1";
 
-      Cred2.n = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cred2.l = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred2.n = -UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred2.l = UnityEngine.Random.Range((float)1.02, (float)1.48);
       (Cred2.k as GameObject).transform.position = red_startpos;
     }
     MoveRed(Cred2);
@@ -587,8 +587,8 @@ public class Init : MonoBehaviour
     {
       Cred3.t = "1";
 
-      Cred3.n = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cred3.l = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred3.n = UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred3.l = -UnityEngine.Random.Range((float)1.02, (float)1.48);
       (Cred3.k as GameObject).transform.position = red_startpos;
     }
     MoveRed(Cred3);
@@ -598,8 +598,8 @@ public class Init : MonoBehaviour
     {
       Cred4.t = "1";
 
-      Cred4.n = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cred4.l = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred4.n = UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cred4.l = -UnityEngine.Random.Range((float)1.02, (float)1.48);
       (Cred4.k as GameObject).transform.position = red_startpos;
     }
     MoveRed(Cred4);
@@ -831,8 +831,8 @@ public class Init : MonoBehaviour
     if (Cpurple0.t == "0")
     {
       Cpurple0.t = "1";
-      Cpurple0.n = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cpurple0.l = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cpurple0.n = UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cpurple0.l = UnityEngine.Random.Range((float)1.02, (float)1.48);
 
       (Cpurple0.k as GameObject).transform.position = GetPurpleStartpos();
     }
@@ -841,8 +841,8 @@ public class Init : MonoBehaviour
     if (Cpurple1.t == "0")
     {
       Cpurple1.t = "1";
-      Cpurple1.n = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cpurple1.l = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cpurple1.n = UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cpurple1.l = -UnityEngine.Random.Range((float)1.02, (float)1.48);
 
       (Cpurple1.k as GameObject).transform.position = GetPurpleStartpos();
     }
@@ -851,8 +851,8 @@ public class Init : MonoBehaviour
     if (Cpurple2.t == "0")
     {
       Cpurple2.t = "1";
-      Cpurple2.n = (float)UnityEngine.Random.Range((float)1.02, (float)1.48);
-      Cpurple2.l = (float)-UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cpurple2.n = UnityEngine.Random.Range((float)1.02, (float)1.48);
+      Cpurple2.l = -UnityEngine.Random.Range((float)1.02, (float)1.48);
 
       (Cpurple2.k as GameObject).transform.position = GetPurpleStartpos();
     }
