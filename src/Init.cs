@@ -946,8 +946,8 @@ public class Init : MonoBehaviour
     {
       LstPos.Add(new Vector3(minXPanel + d * i, yPanel, zBlock));
 
-      if (i == widthPanel - 1) { LstPos.Add(new Vector3(minXPanel + d * i, 3.9499998f, zBlock)); }
-      else                     { LstPos.Add(new Vector3(minXPanel + d * i, 3.9499998f, zBlock)); }
+      if (i == widthPanel - 1) { LstPos.Add(new Vector3(minXPanel + d * i, yPanel - d, zBlock)); }
+      else                     { LstPos.Add(new Vector3(minXPanel + d * i, yPanel - d, zBlock)); }
     }
     for (int i = 0; i < widthPanel; i++)
     {
