@@ -533,10 +533,10 @@ public class Init : MonoBehaviour
 
 
     // addblock
-    ACL CLstBlock_0 = FromHeapBlock(new Vector3(posBlack.x, posBlack.y, zBlock));
+    ACL CBlock = FromHeapBlock(new Vector3(posBlack.x, posBlack.y, zBlock));
 
-    CLstBlock.C = CLstBlock_0;
-    CLstBlockTemp.C = CLstBlock_0;
+    CLstBlock.C = CBlock;
+    CLstBlockTemp.C = CBlock;
 
 
 
@@ -995,7 +995,7 @@ public class Init : MonoBehaviour
       }
     }
 
-    string keyblock = "block"; keyblock += CHeapBlock.LstC.Count;
+    string keyblock = "block" + CHeapBlock.LstC.Count;
     ACL new_block = new ACL() { text = keyblock, t = "1", k = GO.CreateSprite(keyblock, Res.block, pos, s, false) }; CHeapBlock.C = new_block;
     return new_block;
   }
