@@ -7,7 +7,7 @@ using UnityEngine;
 
 
 // The start: does what the Unity player does for this scene, runs frames for the commands typed
-// on standard input and prints the screen in text (see ../shared/JOBS.md, "The host").
+// on standard input and prints the screen in text.
 public class Host
 {
   public static bool quit = false;
